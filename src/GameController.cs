@@ -240,9 +240,9 @@ public class GameController : MonoBehaviour
 			// Rings sit 2 units apart along -Y with a random yaw, so ring i is at y = -2i; this
 			// spacing must match finishBallPoint and the cylinder scale.
 			Instantiate(stagePrefabs[Random.Range(fromSegment, toSegment)], Vector3.down * 2f * (float)i, Quaternion.Euler(0, Random.Range(0, 360), 0), tLevel);
-			// Roughly one ring in fifty also gets a booster; bonusChance is written here but the
-			// spawn check does not read it.
-			if(Random.Range(0, 50) == 0){
+			// A ring gets a booster with a chance of one in bonusChance, which is 150 right after a
+			// booster and drops by one for each ring without one.
+			if(Random.Range(0, bonusChance) == 0){
                 bonusChance = 150;
 				Instantiate(boosterPrefab, Vector3.down * 2f * (float)i, Quaternion.Euler(0, Random.Range(0, 360), 0), tLevel);
 			}

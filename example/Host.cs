@@ -11,7 +11,7 @@ using UnityEngine.UI;
 public static class Host
 {
     public const float Frame = 1f / 60;
-    public const string Usage = "commands: play, tap, drag DX, wait S, shop, skin N, confirm, sound, back, resume, away, quit yes, quit no";
+    public const string Usage = "commands: play, tap, drag DX (start minus end, in pixels), wait S, shop, skin N, confirm, sound, back, resume, away, quit yes, quit no";
     public static GameController game;
     static Transform canvas;
 
@@ -217,7 +217,7 @@ public static class Host
                 Input.mousePosition = new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0);
                 Input.mouseButtons[0] = true;
                 Frames(1);
-                Input.mousePosition.x += float.Parse(words[1], CultureInfo.InvariantCulture);
+                Input.mousePosition.x -= float.Parse(words[1], CultureInfo.InvariantCulture);
                 Frames(1);
                 Input.mouseButtons[0] = false;
                 break;

@@ -39,7 +39,7 @@ static class Play
     public static void Aim(string kind)
     {
         var slot = Host.NextRing().Where(s => s.kind == kind).OrderBy(s => Math.Abs(s.angle)).First();
-        Host.Command(FormattableString.Invariant($"drag {-slot.angle * UnityEngine.Screen.width / 480}"));
+        Host.Command(FormattableString.Invariant($"drag {slot.angle * UnityEngine.Screen.width / 480}"));
     }
 
     public static bool Until(Func<bool> done, float seconds = 3)

@@ -253,7 +253,7 @@ public static class Host
         return slots.OrderBy(s => s.Item1).ToList();
     }
 
-    static float Yaw(Vector3 v) => (float)(Math.Atan2(v.x, v.z) * 180 / Math.PI);
+    public static float Yaw(Vector3 v) => (float)(Math.Atan2(v.x, v.z) * 180 / Math.PI);
 
     public static string Screen()
     {

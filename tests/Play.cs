@@ -38,8 +38,13 @@ static class Play
     /// <summary>Turns the nearest slot of this kind on the ring below under the ball.</summary>
     public static void Aim(string kind)
     {
-        var slot = Host.NextRing().Where(s => s.kind == kind).OrderBy(s => Math.Abs(s.angle)).First();
-        Host.Command(FormattableString.Invariant($"drag {slot.angle * UnityEngine.Screen.width / 480}"));
+        Turn(Host.NextRing().Where(s => s.kind == kind).OrderBy(s => Math.Abs(s.angle)).First().angle);
+    }
+
+    /// <summary>Drags so that what lies this many degrees from the ball comes under it.</summary>
+    public static void Turn(float angle)
+    {
+        Host.Command(FormattableString.Invariant($"drag {angle * UnityEngine.Screen.width / 480}"));
     }
 
     public static bool Until(Func<bool> done, float seconds = 3)

@@ -16,7 +16,7 @@ public class LocalizationManager
         }
     } 
 
-    private Dictionary<string, Dictionary<string, string>> localizedContent;
+    private Dictionary<string, Dictionary<string, string>> localizedContent = new Dictionary<string, Dictionary<string, string>>();
     private string _currentLanguage;
     string[] languages = { "en", "de", "fr", "es", "pt", "it", "chn" };
     Dictionary<string, string> unityLanguages = new Dictionary<string, string>();
@@ -51,7 +51,7 @@ public class LocalizationManager
                 // Dictionary.Add throws on a duplicate id in the XML.
                 translations.Add(temporarystringContainer.xmlLocalizedStringNodes[j].id, x);
             }
-            // localizedContent must be created first; init does this before calling here.
+            // init gives localizedContent a new, empty dictionary before calling here.
             localizedContent.Add(lang, translations);
         }
     }

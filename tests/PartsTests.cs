@@ -38,6 +38,7 @@ public class PartsTests
         LocalizationManager.i.init("Slovak");
         Assert.Equal("yes", LocalizationManager.i.GetText("YES"));
         Assert.Equal("", LocalizationManager.i.GetText("NO_SUCH_ID"));
+        Assert.Equal("", new LocalizationManager().GetText("YES"));
     }
 
     static IEnumerable<Transform> All(Transform parent)
@@ -102,6 +103,12 @@ public class PartsTests
         Assert.Empty(answers);
         Host.Frames(1);
         Assert.Equal(new[] { "pay failed", "inventory 0", "consume failed", "loaded", "complete", "pushed", "consume failed twice" }, answers);
+
+        int run = 0;
+        var javaThread = System.Threading.Tasks.Task.Run(() => { for (int i = 0; i < 100000; i++) sdk.Push(() => run++); });
+        while (!javaThread.IsCompleted) Host.Frames(1);
+        Host.Frames(1);
+        Assert.Equal(100000, run);
 
         bool quit = false;
         System.Action onQuit = () => quit = true;

@@ -25,9 +25,9 @@ namespace com.brirevio.sdk
         private static BrirevioSDK instance;
 
         /// <summary>
-        /// 8 is only the initial capacity; the queue grows as needed.
+        /// Listeners enqueue from the SDK's threads while Update drains on the main thread.
         /// </summary>
-        private Queue<System.Action> queue = new Queue<System.Action>(8);
+        private System.Collections.Concurrent.ConcurrentQueue<System.Action> queue = new System.Collections.Concurrent.ConcurrentQueue<System.Action>();
 
         /// <summary>
         /// Call from the main thread, because the first call creates a GameObject that survives
@@ -187,9 +187,10 @@ namespace com.brirevio.sdk
         {
             // Actions queued during the drain also run this frame. If one throws, the remaining
             // actions stay queued for the next Update.
-            while (queue.Count > 0)
+            System.Action action;
+            while (queue.TryDequeue(out action))
             {
-                queue.Dequeue().Invoke();
+                action.Invoke();
             }
         }
 

@@ -96,7 +96,7 @@ public class Stage : MonoBehaviour
             {
                 CommonScript.i.gameController.AddMoney(5);
                 for (int x = 0; x < partsMesh.Count; x++)
-                    partsMesh[x].gameObject.GetComponent<Renderer>().material = CommonScript.i.gameController.gameMaterial[7];
+                    partsMesh[x].gameObject.GetComponent<Renderer>().material = CommonScript.i.gameController.gameMaterial[GameController.MAT_DESTROYED];
             }
             CommonScript.i.SndStage(smashed);
             CommonScript.i.gameController.ballScript.stageCount++;

@@ -239,12 +239,12 @@ public class GameController : MonoBehaviour
         for (int i = 1; i < stageNum; i++){
 			// Rings sit 2 units apart along -Y with a random yaw, so ring i is at y = -2i; this
 			// spacing must match finishBallPoint and the cylinder scale.
-			Instantiate(stagePrefabs[Random.Range(fromSegment, toSegment)], Vector3.down * 2f * (float)i, Quaternion.Euler(0, Random.Range(0, 360), 0), tLevel);
+			Instantiate(stagePrefabs[Random.Range(fromSegment, toSegment)], Vector3.down * 2f * i, Quaternion.Euler(0, Random.Range(0, 360), 0), tLevel);
 			// A ring gets a booster with a chance of one in bonusChance, which is 150 right after a
 			// booster and drops by one for each ring without one.
 			if(Random.Range(0, bonusChance) == 0){
                 bonusChance = 150;
-				Instantiate(boosterPrefab, Vector3.down * 2f * (float)i, Quaternion.Euler(0, Random.Range(0, 360), 0), tLevel);
+				Instantiate(boosterPrefab, Vector3.down * 2f * i, Quaternion.Euler(0, Random.Range(0, 360), 0), tLevel);
 			}
 			else{
 				bonusChance--;

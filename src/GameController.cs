@@ -182,19 +182,18 @@ public class GameController : MonoBehaviour
     }
     void InitShop() {
         btnScript = new ShopBtn[12];
-        float offsetX = -120;
-        float offsetZ = 120;
-        float offsetZY = 120;
-        float offsetZinit = -250;
+        float columnStartZ = -120;
+        float columnStepZ = 120;
+        float rowStepX = 120;
+        float rowStartX = -250;
         int s;
         GameObject obj;
         for (int i = 0; i < 4; i++){
             for (int j = 0; j < 3; j++){
                 s = i * 3 + j;
                 obj = Instantiate(prefabShopBtnItem, Vector3.zero, Quaternion.Euler(0f, 0f, -90f), objShop.transform);
-                // A 4x3 grid: i picks the row (x from -250 in steps of 120) and j the column (z
-                // from -120 in steps of 120).
-                obj.transform.localPosition = new Vector3(offsetZinit + i * offsetZY, 0, offsetX + j * offsetZ);
+                // A 4x3 grid: i picks the row and j the column.
+                obj.transform.localPosition = new Vector3(rowStartX + i * rowStepX, 0, columnStartZ + j * columnStepZ);
                 btnScript[s] = obj.GetComponent<ShopBtn>();
                 btnScript[s].SetId(s);
                 

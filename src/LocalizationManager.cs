@@ -47,9 +47,9 @@ public class LocalizationManager
             for (int j = 0; j < temporarystringContainer.xmlLocalizedStringNodes.Count; j++) {
                 // Reads the field named after the language code by reflection, so each code must
                 // be a public field of the node type.
-                string x = (string)temporarystringContainer.xmlLocalizedStringNodes[j].GetType().GetField(lang).GetValue(temporarystringContainer.xmlLocalizedStringNodes[j]);
+                string text = (string)temporarystringContainer.xmlLocalizedStringNodes[j].GetType().GetField(lang).GetValue(temporarystringContainer.xmlLocalizedStringNodes[j]);
                 // Dictionary.Add throws on a duplicate id in the XML.
-                translations.Add(temporarystringContainer.xmlLocalizedStringNodes[j].id, x);
+                translations.Add(temporarystringContainer.xmlLocalizedStringNodes[j].id, text);
             }
             // init gives localizedContent a new, empty dictionary before calling here.
             localizedContent.Add(lang, translations);
